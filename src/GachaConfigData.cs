@@ -1,0 +1,7 @@
+public class GachaConfigData
+{
+    public string ID;
+    public string ItemID;
+    public int Weight;
+    public string Effect;
+}
