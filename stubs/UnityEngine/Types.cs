@@ -361,10 +361,7 @@ namespace UnityEngine
             get { return AppContext.BaseDirectory.TrimEnd('/'); }
         }
 
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
-        }
+        public static string streamingAssetsPath { get; set; } = Path.Combine(dataPath, "StreamingAssets");
     }
 
     [AttributeUsage(AttributeTargets.Field)]
