@@ -208,7 +208,7 @@ public class ShopPanel : UIBase
         PlayerManager.Instance.Me.AddItems(itemDatas);
 
         UIManager.Instance.OpenUI("ShowItemPanel", new Dictionary<string, object>() {
-            {"item", new ItemData(currentSelectShopItem.ItemNumTuple.Item1, currentSelectShopItem.ItemNumTuple.Item2) }
+            {"item", ItemManager.Instance.CreateItemData(currentSelectShopItem.ItemNumTuple.Item1, currentSelectShopItem.ItemNumTuple.Item2) }
         });
 
         // Redraws the same offer so the buttons reflect the new package, for example switching a

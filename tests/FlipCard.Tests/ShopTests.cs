@@ -117,6 +117,20 @@ public class ShopTests
     }
 
     [Fact]
+    public void ABoughtCardBackIsShownAsACardBack()
+    {
+        OpenShopWith((ItemConst.diamondID, 300), ("20001", 3));
+        Assert.Null(UnityPlayer.Execute(new[] { "drag", "ShopPanel/ShopItemList", "-100" }));
+        UnityPlayer.Run(0.1f);
+        Game.Click("ShopPanel/ShopItemList/content/3/SelectBtn");
+
+        Game.Click("ShopPanel/BuyBtn");
+
+        Assert.Equal("30002", Game.Find("ShowItemPanel/FlipCardIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Null(Game.Find("ShowItemPanel/OtherIcon").GetComponent<UnityEngine.UI.Image>().sprite);
+    }
+
+    [Fact]
     public void AnEggLeavesThePackageAtExactlyZeroOnly()
     {
         Game.StartFresh();
