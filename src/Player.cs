@@ -124,7 +124,7 @@ public class Player
             AddItemToDict(Singleton<ItemManager>.Instance.CreateItemData(tmpID, 1));
         }
         currentFlipCard = ItemConst.defaultFlipCard;
-        currentFlipIcons = ItemConst.defaultFlipIcons;
+        currentFlipIcons = new List<string>(ItemConst.defaultFlipIcons);
 
         easyCompletedCount = 0;
         normalCompletedCount = 0;
@@ -259,6 +259,30 @@ public class Player
         else
         {
             MDebug.LogError("Player Not Contains ID " + id + " Card");
+        }
+    }
+
+    /// <summary>
+    /// Puts newID in place of oldID in the current icons, or adds it when oldID is not there.
+    /// </summary>
+    public void SetCurrentSelectFlipIcon(string oldID, string newID)
+    {
+        if(playerPackageTypeToID.ContainsKey(ItemConst.ItemType.FlipIcon) && playerPackageTypeToID[ItemConst.ItemType.FlipIcon].Contains(newID))
+        {
+            int index = currentFlipIcons.IndexOf(oldID);
+            if (index >= 0)
+            {
+                currentFlipIcons[index] = newID;
+            }
+            else
+            {
+                currentFlipIcons.Add(newID);
+            }
+            Singleton<DataManager>.Instance.SavePlayerData();
+        }
+        else
+        {
+            MDebug.LogError("Player Not Contains ID " + newID + " Icon");
         }
     }
 
