@@ -126,6 +126,7 @@ namespace UnityEngine
         }
     }
 
+    [Serializable]
     public struct Color
     {
         public float r;
