@@ -290,7 +290,7 @@ namespace UnityEngine
             {
                 return IsSerializable(type.GetGenericArguments()[0]);
             }
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+            return type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
                 || (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && !type.IsGenericType);
         }
 

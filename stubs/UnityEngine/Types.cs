@@ -126,7 +126,6 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
     public struct Color
     {
         public float r;
