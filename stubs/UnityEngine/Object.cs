@@ -73,7 +73,7 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
             {
-                if (pair.Key is Component)
+                if (pair.Key is Component && !(pair.Key is Transform))
                 {
                     Scene.CopySerializedFields(pair.Key, pair.Value, map);
                 }
@@ -340,11 +340,6 @@ namespace UnityEngine
             {
                 routine.done = true;
             }
-        }
-
-        public void StopAllCoroutines()
-        {
-            Scene.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.done = true);
         }
 
         internal void Activate()

@@ -181,21 +181,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-        }
-
-        public Vector2 min
-        {
-            get { return new Vector2(x, y); }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(x + width, y + height); }
-        }
     }
 
     public struct Bounds
@@ -223,33 +208,13 @@ namespace UnityEngine
         {
             get { return center + extents; }
         }
-
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 low = new Vector3(Math.Min(min.x, point.x), Math.Min(min.y, point.y), Math.Min(min.z, point.z));
-            Vector3 high = new Vector3(Math.Max(max.x, point.x), Math.Max(max.y, point.y), Math.Max(max.z, point.z));
-            center = (low + high) / 2;
-            size = high - low;
-        }
     }
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static int Clamp(int value, int min, int max)
         {
             return value < min ? min : value > max ? max : value;
-        }
-
-        public static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : value > max ? max : value;
-        }
-
-        public static float Clamp01(float value)
-        {
-            return Clamp(value, 0f, 1f);
         }
 
         public static int Max(int a, int b)
@@ -270,21 +235,6 @@ namespace UnityEngine
         public static float Min(float a, float b)
         {
             return Math.Min(a, b);
-        }
-
-        public static float Abs(float f)
-        {
-            return Math.Abs(f);
-        }
-
-        public static float Sin(float f)
-        {
-            return (float)Math.Sin(f);
-        }
-
-        public static float Cos(float f)
-        {
-            return (float)Math.Cos(f);
         }
 
         public static int FloorToInt(float f)
@@ -333,11 +283,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Console.Error.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)
