@@ -201,7 +201,7 @@ public class ConfigManager : Singleton<ConfigManager>
             {
                 // Rows are split on ',', so no field can contain a comma.
                 string[] tmpStrs = allContent.Split(',');
-                if (tmpStrs.Length == 0)
+                if (allContent.Length == 0)
                     continue;
                 loadDataAction?.Invoke(tmpStrs);
             }

@@ -79,14 +79,15 @@ public class StartupTests
     }
 
     [Fact]
-    public void TablesAreParsedAndARepeatedIDKeepsTheFirstRow()
+    public void TablesAreParsedSkippingABlankLineAndARepeatedIDKeepsTheFirstRow()
     {
         string tables = CopyTables();
         string item = Path.Combine(tables, "Item.txt.TD");
-        File.WriteAllText(item, EncryptDecrypt.EncryptData(EncryptDecrypt.DecryptData(File.ReadAllText(item)) + "\n40001,2,重复,40001,9,,"));
+        File.WriteAllText(item, EncryptDecrypt.EncryptData(EncryptDecrypt.DecryptData(File.ReadAllText(item)) + "\n40001,2,重复,40001,9,,\n\n"));
 
         Game.StartFresh(streamingAssets: tables);
 
+        Assert.NotNull(Game.Find("StartPanel"));
         var items = ConfigManager.Instance.ItemConfigDataDict;
         Assert.Equal(41, items.Count);
         Assert.Equal("苹果", items["40001"].Name);
