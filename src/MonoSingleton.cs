@@ -14,10 +14,16 @@ public class MonoSingleton<T> : MonoBehaviour, IManager where T : MonoBehaviour
             if(instance == null)
             {
                 T[] tmpGos = FindObjectsOfType<T>();
-                if (tmpGos.Length != 0)
+                if (tmpGos.Length > 1)
                 {
                     MDebug.LogError("MonoSingleton " + typeof(T).Name + " Should Never Be More Than 1 In Scene");
-                    return tmpGos[0];
+                }
+                if (tmpGos.Length != 0)
+                {
+                    // Its own Awake now finds the instance taken, so it is kept across loads here.
+                    instance = tmpGos[0];
+                    DontDestroyOnLoad(instance.gameObject);
+                    return instance;
                 }
                 GameObject tmpGo = new GameObject(typeof(T).Name);
                 instance = tmpGo.AddComponent<T>();

@@ -169,7 +169,12 @@ public class PlayFlipCardTemplate : MonoBehaviour
 
     public void ShowTips()
     {
-        // Stops any running blink first, so two tweens never drive the tip colour.
+        // Stops any running blink and its hide timer first, so two tweens never drive the tip
+        // colour and an old timer can't cut the new blink short.
+        if (TipsCoroutine != null)
+        {
+            StopCoroutine(TipsCoroutine);
+        }
         HideTips();
         // Alpha runs from 0 to 1 over 1 s and back, looping forever. The 4 s timer below ends it.
         TipsTween = FlipTipsIconImg.DOColor(new Color(FlipTipsIconImg.color.r, FlipTipsIconImg.color.g, FlipTipsIconImg.color.b, 1), 1f).ChangeStartValue(new Color(FlipTipsIconImg.color.r, FlipTipsIconImg.color.g, FlipTipsIconImg.color.b, 0), -1).SetLoops(-1, LoopType.Yoyo);

@@ -187,7 +187,7 @@ public class PlayPanel : UIBase
         {
             // The sprite loads asynchronously, so the panel may already be destroyed when it
             // arrives.
-            if (gameObject == null) return;
+            if (this == null) return;
 
             for (int i = 0; i < resultIcons.Length; i++)
             {
@@ -518,7 +518,7 @@ public class PlayPanel : UIBase
 
         OverTipText.text = "步数用尽";
         // Failing forfeits the accumulated reward and the consecutive-level bonus.
-        rewardNum = 0;
+        SetRewardNum(0);
         continuousGameNum = 0;
         OverGameRestart.gameObject.SetActive(true);
         NextGameBtn.gameObject.SetActive(false);

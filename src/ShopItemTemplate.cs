@@ -49,9 +49,8 @@ public class ShopItemTemplate : MonoBehaviour, IScrollCellContent<ShopConfigData
 
         MonoSingleton<ResourceManager>.Instance.ResourceLoadItemIconSprite(iconPath, (sp) =>
         {
-            // iconPath is captured from this same config object, so for a reused cell this check
-            // does not detect a newer assignment.
-            if (itemConfigData.Icon!= iconPath) return;
+            // A reused cell may have been given a newer offer before this load finished.
+            if (this.data != data) return;
 
             Icon.sprite = sp;
 

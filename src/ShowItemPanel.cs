@@ -69,7 +69,7 @@ public class ShowItemPanel : UIBase
             {
                 // The sprite arrives through a callback, so the panel may already be gone when it
                 // runs.
-                if (this.gameObject == null)
+                if (this == null)
                 {
                     return;
                 }
@@ -82,7 +82,7 @@ public class ShowItemPanel : UIBase
         {
             ResourceManager.Instance.ResourceLoadItemIconSprite(item.ConfigData.Icon, (Sprite sp) =>
             {
-                if (this.gameObject == null)
+                if (this == null)
                 {
                     return;
                 }
