@@ -316,9 +316,9 @@ public class PlayPanel : UIBase
     {
         var matchedID = PreviousCard.IconID;
 
-        Effect01.gameObject.SetActive(false);
+        Effect01.SetActive(false);
 
-        Effect02.gameObject.SetActive(false);
+        Effect02.SetActive(false);
 
         PreviousCard.IsMatched = NextCard.IsMatched = true;
 
@@ -332,9 +332,9 @@ public class PlayPanel : UIBase
 
         Effect02.transform.position = NextCard.transform.position;
 
-        Effect01.gameObject.SetActive(true);
+        Effect01.SetActive(true);
 
-        Effect02.gameObject.SetActive(true);
+        Effect02.SetActive(true);
 
         // Special icons run their own action, and each of those actions is responsible for lifting
         // the input mask.
@@ -363,14 +363,14 @@ public class PlayPanel : UIBase
             }
         }
 
-        var ss = OutOfOrderArray(unMatchedTemplates.ToArray());
+        var shuffledTemplates = OutOfOrderArray(unMatchedTemplates.ToArray());
 
         // Hints at most four random unmatched cards, fewer when fewer remain.
         var count = Mathf.Clamp(4, 0, unMatchedTemplates.Count);
 
         for (int i = 0; i < count; i++)
         {
-            ss[i].ShowTips();
+            shuffledTemplates[i].ShowTips();
         }
 
         CannotPlayMask.SetActive(false);
