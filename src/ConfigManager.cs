@@ -196,12 +196,12 @@ public class ConfigManager : Singleton<ConfigManager>
         {
             // Every table is encrypted with the same key pair as the save file.
             StringReader sr = new StringReader(EncryptDecrypt.DecryptData(data));
-            string allContent = "";
-            while ((allContent = sr.ReadLine()) != null)
+            string line = "";
+            while ((line = sr.ReadLine()) != null)
             {
                 // Rows are split on ',', so no field can contain a comma.
-                string[] tmpStrs = allContent.Split(',');
-                if (allContent.Length == 0)
+                string[] tmpStrs = line.Split(',');
+                if (line.Length == 0)
                     continue;
                 loadDataAction?.Invoke(tmpStrs);
             }
