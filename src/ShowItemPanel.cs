@@ -21,7 +21,7 @@ public class ShowItemPanel : UIBase
         // be pressed while the panel is still growing.
         CloseBtn.enabled = false;
         // Root starts at zero scale and Open tweens it to one over 0.4 seconds.
-        Root.transform.localScale = Vector3.zero;
+        Root.localScale = Vector3.zero;
     }
 
     void OnDestroy()

@@ -64,7 +64,7 @@ public class StartLoadConfigPanel : UIBase
         currentCount = eventData.Data;
         // Float division keeps the fraction, e.g. 3 of 12 loaded gives 0.25, where integer
         // division would give 0.
-        ProgressBar.fillAmount = (float)currentCount / (float)allCount;
+        ProgressBar.fillAmount = (float)currentCount / allCount;
     }
 
     private void LoadedAllConfigEventHandler(IEventData data)
