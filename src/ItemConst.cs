@@ -38,9 +38,9 @@ public static class ItemConst
     /// <summary>
     /// Rewards reuse the scroll, bread and sword icon IDs.
     /// </summary>
-    public static string EasyCompletedRewardID      = "40031";
-    public static string NormalCompletedRewardID    = "40033";
-    public static string HardCompletedRewardID      = "40034";
+    public static string EasyCompletedRewardID      = scrollIconID;
+    public static string NormalCompletedRewardID    = breadIconID;
+    public static string HardCompletedRewardID      = swordIconID;
 
     public static ItemType[] ShowInPackageItemTypes     = {ItemType.Egg};
     /// <summary>
