@@ -97,7 +97,7 @@ public class GachaManager : Singleton<GachaManager>
         return UnityEngine.Random.Range(1, weights[weights.Length - 1] + 1);
     }
 
-    private int GetPrizeIndex(int factor)
+    private int GetPrizeIndex(int randomNum)
     {
         if (weights == null || weights.Length == 0)
         {
@@ -119,7 +119,7 @@ public class GachaManager : Singleton<GachaManager>
             highValue = weights[i];
             // Slot i owns (previous total, own total], so a zero-weight item has an empty range
             // and is never drawn.
-            if (factor > lowValue && factor <= highValue)
+            if (randomNum > lowValue && randomNum <= highValue)
             {
                 return i;
             }
